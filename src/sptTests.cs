@@ -71,6 +71,10 @@ namespace sldBenchmarkTests
                                     cwMesh.GetDefaultElementSizeAndTolerance((int)SolidWorks.Interop.cosworks.swsLinearUnit_e.swsLinearUnitMillimeters, ref minCrits, ref maxCriteria);
 
                                     int ret = cwStudy.CreateMesh((int)SolidWorks.Interop.cosworks.swsLinearUnit_e.swsLinearUnitMillimeters, minCrits, maxCriteria);
+                                    if (ret != 0)
+                                    {
+                                        return false;
+                                    }
                                     ret = cwStudy.RunAnalysis();
 
                                     SolidWorks.Interop.cosworks.ICWResults cwResults = cwStudy.Results;

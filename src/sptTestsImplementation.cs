@@ -39,8 +39,13 @@ namespace sldBenchmarkTests
 
             Time(TimerType.CPU, () => sldModel.ForceRebuild3(false));
             Time(TimerType.GRAPHICS, () => sldModel.GraphicsRedraw2());
-            Time(TimerType.CPU_SIMULATION, () => Simulate());
+            bool simulated = false;
+            Time(TimerType.CPU_SIMULATION, () => simulated = Simulate());
             swApp.CloseDoc(sldModel.GetTitle());
+            if (!simulated)
+            {
+                throw new Exception("Cannot simulate " + path);
+            }
         }
 
         private static void Time(TimerType type, Action action)

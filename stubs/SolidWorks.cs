@@ -1,5 +1,6 @@
 // A plain stand-in for SolidWorks and its Simulation (CosmosWorks) add-in, which are not rebuilt here:
-// only the members that src/ calls. A model file is a text file naming the model's Simulation studies, one a line.
+// only the members that src/ calls. A model file is a text file naming the model's Simulation studies, one a line,
+// each optionally followed by its mesh's default element size in mm (5 if none; 0 fails to mesh).
 using System.Collections.Generic;
 using System.IO;
 
@@ -168,12 +169,18 @@ namespace SolidWorks.Interop.cosworks
 
     public class CWModelDoc
     {
-        public CWModelDoc(string[] studyNames)
+        public CWModelDoc(string[] studyLines)
         {
             StudyManager = new CWStudyManager();
-            foreach (string name in studyNames)
+            foreach (string line in studyLines)
             {
-                StudyManager.Studies.Add(new CWStudy(name));
+                string[] parts = line.Split(' ');
+                CWStudy study = new CWStudy(parts[0]);
+                if (parts.Length > 1)
+                {
+                    study.Mesh.ElementSize = double.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
+                }
+                StudyManager.Studies.Add(study);
             }
         }
 
@@ -224,10 +231,11 @@ namespace SolidWorks.Interop.cosworks
     public class ICWMesh
     {
         public int Quality;
+        public double ElementSize = 5.0;
 
         public void GetDefaultElementSizeAndTolerance(int Units, ref double ElementSize, ref double Tolerance)
         {
-            ElementSize = 5.0;
+            ElementSize = this.ElementSize;
             Tolerance = ElementSize / 20;
         }
     };

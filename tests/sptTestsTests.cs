@@ -40,12 +40,17 @@ namespace sldBenchmarkTests
         }
 
         [Fact]
-        public void RunTestFailsOnMissingModelAndIgnoresUnknownName()
+        public void RunTestFailsOnMissingOrUnmeshableModelAndIgnoresUnknownName()
         {
             sptTests tests = new sptTests();
-            tests.SetSW(new SolidWorks.Interop.sldworks.SldWorks());
+            SolidWorks.Interop.sldworks.SldWorks sw = new SolidWorks.Interop.sldworks.SldWorks();
+            tests.SetSW(sw);
 
             Assert.False(tests.RunTest("Mold", Path.Combine(Path.GetTempPath(), "missing.SLDPRT")));
+            string unmeshable = Path.Combine(Path.GetTempPath(), "Unmeshable.SLDPRT");
+            File.WriteAllText(unmeshable, "Study1 0");
+            Assert.False(tests.RunTest("Punch_Holder", unmeshable));
+            Assert.Null(sw.Models[0].Simulation.StudyManager.GetStudy(0).Results);
             Assert.True(tests.RunTest("Cavity", WriteModel("Cavity")));
             double io = tests.GetResult(TimerType.IO);
             Assert.True(tests.RunTest("Unknown", WriteModel("Cavity")));
