@@ -67,10 +67,10 @@ namespace sldBenchmarkTests
 
                                 if (cwStudy != null)
                                 {
-                                    double minCrits = 0, maxCriteria = 0;
-                                    cwMesh.GetDefaultElementSizeAndTolerance((int)SolidWorks.Interop.cosworks.swsLinearUnit_e.swsLinearUnitMillimeters, ref minCrits, ref maxCriteria);
+                                    double elementSize = 0, tolerance = 0;
+                                    cwMesh.GetDefaultElementSizeAndTolerance((int)SolidWorks.Interop.cosworks.swsLinearUnit_e.swsLinearUnitMillimeters, ref elementSize, ref tolerance);
 
-                                    int ret = cwStudy.CreateMesh((int)SolidWorks.Interop.cosworks.swsLinearUnit_e.swsLinearUnitMillimeters, minCrits, maxCriteria);
+                                    int ret = cwStudy.CreateMesh((int)SolidWorks.Interop.cosworks.swsLinearUnit_e.swsLinearUnitMillimeters, elementSize, tolerance);
                                     if (ret != 0)
                                     {
                                         return false;
