@@ -30,7 +30,7 @@ namespace sldBenchmarkTests
                 SolidWorks.Interop.sldworks.IModelDocExtension sldModelExtension = null;
                 if (sldModel != null)
                 {
-                    sldModelExtension = (SolidWorks.Interop.sldworks.IModelDocExtension)sldModel.Extension;
+                    sldModelExtension = sldModel.Extension;
                 }
                 if (sldModelExtension != null)
                 {
@@ -53,7 +53,7 @@ namespace sldBenchmarkTests
                         SolidWorks.Interop.cosworks.CWStudyManager cwStudyManager = null;
                         if (cwModel != null)
                         {
-                            cwStudyManager = (SolidWorks.Interop.cosworks.CWStudyManager)cwModel.StudyManager;
+                            cwStudyManager = cwModel.StudyManager;
                         }
 
                         if (cwStudyManager != null)

@@ -31,7 +31,7 @@ namespace sldBenchmarkTests
             int type = path.EndsWith(".SLDASM", StringComparison.OrdinalIgnoreCase) ? (int)SolidWorks.Interop.swconst.swDocumentTypes_e.swDocASSEMBLY : (int)SolidWorks.Interop.swconst.swDocumentTypes_e.swDocPART;
             SolidWorks.Interop.sldworks.IModelDoc2 sldModel = null;
 
-            Time(TimerType.IO, () => sldModel = (SolidWorks.Interop.sldworks.IModelDoc2)swApp.OpenDoc6(path, type, (int)SolidWorks.Interop.swconst.swOpenDocOptions_e.swOpenDocOptions_Silent, "", ref errors, ref warnings));
+            Time(TimerType.IO, () => sldModel = swApp.OpenDoc6(path, type, (int)SolidWorks.Interop.swconst.swOpenDocOptions_e.swOpenDocOptions_Silent, "", ref errors, ref warnings));
             if (sldModel == null)
             {
                 throw new Exception("Cannot open " + path + ": error " + errors);

@@ -77,7 +77,7 @@ namespace SolidWorks.Interop.sldworks
 
         public cosworks.CWModelDoc Simulation;
 
-        public object Extension
+        public IModelDocExtension Extension
         {
             get
             {
