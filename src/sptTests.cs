@@ -152,9 +152,8 @@ namespace sldBenchmarkTests
                 }
                 return true;
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string message = e.Message;
                 return false;
             }
         }
